@@ -168,8 +168,8 @@ namespace Addin.CallSounds
         {
             // Detach first so no late event restarts a sound after it has been stopped.
             _addinHost.Event -= AddinHostOnEvent;
-            _waitingSound?.Stop();
-            _ringingSound?.Stop();
+            _waitingSound?.Stop(); _waitingSound = null;
+            _ringingSound?.Stop(); _ringingSound = null;
 
             return System.Threading.Tasks.Task.CompletedTask;
         }
