@@ -52,10 +52,12 @@ namespace Addin.CallSounds
             var browse = new Button { Text = text, Top = top, Width = 125 };
             browse.Click += (sender, e) =>
             {
-                var dialog = new OpenFileDialog { Filter = "Sounds (*.wav)|*.wav" };
-                if (dialog.ShowDialog() == DialogResult.OK)
+                using (var dialog = new OpenFileDialog { Filter = "Sounds (*.wav)|*.wav" })
                 {
-                    path.Text = dialog.FileName;
+                    if (dialog.ShowDialog() == DialogResult.OK)
+                    {
+                        path.Text = dialog.FileName;
+                    }
                 }
             };
             Controls.AddRange(new Control[] { browse, path });
