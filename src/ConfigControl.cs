@@ -15,8 +15,8 @@ namespace Addin.CallSounds
 
         public ConfigControl(CallSoundsAddin addin)
         {
-            _onRingingSound = AddSoundRow("Ringing sound...", 30);
-            _callWaitingSound = AddSoundRow("Call waiting sound...", 60);
+            _onRingingSound = AddSoundRow("Ringing sound", 30);
+            _callWaitingSound = AddSoundRow("Call waiting sound", 60);
             Controls.Add(_muteSpeaker);
             Size = new(400, 90);
         }
@@ -49,18 +49,7 @@ namespace Addin.CallSounds
         private TextBox AddSoundRow(string text, int top)
         {
             var path = new TextBox { Left = 130, Top = top, Width = 260 };
-            var browse = new Button { Text = text, Top = top, Width = 125 };
-            browse.Click += (sender, e) =>
-            {
-                using (var dialog = new OpenFileDialog { Filter = "Sounds (*.wav)|*.wav" })
-                {
-                    if (dialog.ShowDialog() == DialogResult.OK)
-                    {
-                        path.Text = dialog.FileName;
-                    }
-                }
-            };
-            Controls.AddRange(new Control[] { browse, path });
+            Controls.AddRange(new Control[] { new Label { Text = text, Top = top, Width = 125 }, path });
             return path;
         }
 

@@ -1,9 +1,7 @@
-// Stand-in for the platform's audio (UC.Common.Platform): a default device that plays nothing but prints
-// and keeps what it plays or stops, and prints each mute or unmute. It reads only RIFF/WAVE files.
+// Stand-in for the platform's audio (UC.Common.Platform): a device printing what it plays, stops, mutes.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 
 namespace UC.Common.Platform;
 
@@ -17,49 +15,31 @@ public interface ISound { void Play(bool loop); void Stop(); }
 public class Platform : IAudioCapability
 {
     public static Platform Current { get; } = new();
-    public Device Device = new();
+    private readonly IAudioDevice[] _devices = { new Device() };
     public object GetCapability(PlatformCapabilityKind kind) => this;
-    public IEnumerable<IAudioDevice> EnumerateDevices(ActiveState state, AudioDeviceKind kind) => new[] { Device };
+    public IEnumerable<IAudioDevice> EnumerateDevices(ActiveState state, AudioDeviceKind kind) => _devices;
 }
 
-public class RawSound
+public class RawSound : ISound
 {
-    public string Name;
+    private string _name;
 
     public static RawSound FromFile(string path)
     {
-        var header = Encoding.ASCII.GetString(File.ReadAllBytes(path)).PadRight(12);
-        if (!header.StartsWith("RIFF") || header.Substring(8, 4) != "WAVE")
+        if (!File.ReadAllText(path).StartsWith("RIFF"))
         {
             throw new InvalidDataException(path + " is not a WAVE sound");
         }
-        return new() { Name = Path.GetFileName(path) };
+        return new() { _name = Path.GetFileName(path) };
     }
+
+    public void Play(bool loop) => Console.WriteLine("play " + _name + (loop ? " loop" : ""));
+    public void Stop() => Console.WriteLine("stop " + _name);
 }
 
 public class Device : IAudioDevice
 {
-    private bool _isMuted;
-    public List<string> Playing = new();
     public bool IsDefault => true;
-    public bool IsMuted { get => _isMuted; set => Console.WriteLine((_isMuted = value) ? "speaker muted" : "speaker unmuted"); }
-    public ISound LoadSound(RawSound sound) => new Sound { Device = this, Name = sound.Name };
-
-    private class Sound : ISound
-    {
-        public Device Device;
-        public string Name;
-
-        public void Play(bool loop)
-        {
-            Device.Playing.Add(Name += loop ? " loop" : "");
-            Console.WriteLine("play " + Name);
-        }
-
-        public void Stop()
-        {
-            Device.Playing.Remove(Name);
-            Console.WriteLine("stop " + Name);
-        }
-    }
+    public bool IsMuted { get; set => Console.WriteLine((field = value) ? "speaker muted" : "speaker unmuted"); }
+    public ISound LoadSound(RawSound sound) => sound;
 }

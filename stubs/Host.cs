@@ -1,5 +1,4 @@
-// Stand-in for the host's libraries (UC.AddinHost, UC.Common): a host that sends its events, helpers,
-// and analytics and logging that print what they are given.
+// Stand-in for the host's libraries (UC.AddinHost, UC.Common): a host raising the events that lines name; printed logs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,12 +25,22 @@ namespace UC.AddinHost
         public event EventHandler<AddinHostEventEventArgs> Event;
         public HookState HookState { get; private set; }
 
-        public void SendCalls(params CallState[] states) =>
-            Send(EventType.CallsChanged, new CallsChangedModel { Calls = states.Select(s => new Call { CallState = s }).ToList() });
+        public void Send(string line)
+        {
+            var words = line.Split(' ');
+            if (words[0] == "calls")
+            {
+                var calls = words.Skip(1).Select(w => new Call { CallState = (CallState)Enum.Parse(typeof(CallState), w) });
+                Raise(EventType.CallsChanged, new CallsChangedModel { Calls = calls.ToList() });
+            }
+            else if (words[0] == "hook")
+            {
+                HookState = (HookState)Enum.Parse(typeof(HookState), words[1]);
+                Raise(EventType.AddinHookStateChanged, HookState);
+            }
+        }
 
-        public void SetHookState(HookState state) => Send(EventType.AddinHookStateChanged, HookState = state);
-
-        private void Send(EventType type, object payload) => Event?.Invoke(this, new() { Event = (type, payload) });
+        private void Raise(EventType type, object payload) => Event?.Invoke(this, new() { Event = (type, payload) });
     }
 }
 

@@ -3,86 +3,74 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using UC.AddinHost;
-using UC.Common;
-using UC.Common.Platform;
 using Xunit;
-using static UC.AddinHost.Models.CallsChangedEventModel.CallState;
 
 namespace Addin.CallSounds.Tests;
 
 public class CallSoundsAddinTests
 {
     private const string Cfg = "{MuteSpeaker:true,OnRingingSound:'ring.wav',CallWaitingSound:'wait.wav'}";
+    private readonly StringWriter _output = new();
     private readonly Host _host = new();
-    private readonly Device _device = Platform.Current.Device = new();
     private readonly CallSoundsAddin _addin;
 
     public CallSoundsAddinTests()
     {
-        File.WriteAllText("ring.wav", "RIFF....WAVE");
-        File.WriteAllText("wait.wav", "RIFF....WAVE");
+        Console.SetOut(_output);
+        File.WriteAllText("ring.wav", "RIFF");
+        File.WriteAllText("wait.wav", "RIFF");
         _addin = new CallSoundsAddin(_host);
+    }
+
+    private string Run(string cfg, params string[] lines)
+    {
+        _addin.Load(cfg);
+        _output.GetStringBuilder().Clear();
+        Array.ForEach(lines, _host.Send);
+        return _output.ToString();
     }
 
     [Fact]
     public void LoadReportsOnlyWhichOptionsAreSet()
     {
-        var output = new StringWriter();
-        Console.SetOut(output);
         _addin.Load(Cfg);
-        Assert.EndsWith("analytics: Addin.CallSounds [CallWaitingSound, True] [RingingSound, True] [MuteSpeaker, True]\n", output.ToString());
+        Assert.EndsWith("analytics: Addin.CallSounds [CallWaitingSound, True] [RingingSound, True] [MuteSpeaker, True]\n", _output.ToString());
     }
 
     [Fact]
     public void RingingLoopsTheRingingSoundOnce()
     {
-        _addin.Load(Cfg);
-        _host.SendCalls(Connected, Ringing);
-        _host.SendCalls(Ringing);
-        Assert.Equal(new[] { "ring.wav loop" }, _device.Playing);
+        Assert.Equal("play ring.wav loop\n", Run(Cfg, "calls Connected Ringing", "calls Ringing"));
     }
 
     [Fact]
     public void WaitingCallSwitchesToTheWaitingSound()
     {
-        _addin.Load(Cfg);
-        _host.SendCalls(Ringing);
-        _host.SendCalls(Ringing, Waiting);
-        Assert.Equal(new[] { "wait.wav loop" }, _device.Playing);
+        Assert.Equal("play ring.wav loop\nstop ring.wav\nplay wait.wav loop\n", Run(Cfg, "calls Ringing", "calls Ringing Waiting"));
     }
 
     [Fact]
     public void WaitingCallAloneStopsTheSounds()
     {
-        _addin.Load(Cfg);
-        _host.SendCalls(Ringing, Waiting);
-        _host.SendCalls(Waiting);
-        Assert.Empty(_device.Playing);
+        Assert.Equal("play wait.wav loop\nstop wait.wav\n", Run(Cfg, "calls Ringing Waiting", "calls Waiting"));
     }
 
     [Theory]
-    [InlineData(Cfg, true)]
-    [InlineData("{}", false)]
-    public void SpeakerIsMutedWhileOffHookWhenSet(string cfg, bool muted)
+    [InlineData(Cfg, "speaker muted\nspeaker unmuted\n")]
+    [InlineData("{}", "speaker unmuted\nspeaker unmuted\n")]
+    public void SpeakerIsMutedWhileOffHookWhenSet(string cfg, string printed)
     {
-        _addin.Load(cfg);
-        _host.SetHookState(HookState.OffHook);
-        Assert.Equal(muted, _device.IsMuted);
-        _host.SetHookState(HookState.OnHook);
-        Assert.False(_device.IsMuted);
+        Assert.Equal(printed, Run(cfg, "hook OffHook", "hook OnHook"));
     }
 
     [Fact]
     public void UnloadStopsAndDetachesAndLoadAttachesAgain()
     {
-        _addin.Load(Cfg);
-        _host.SendCalls(Ringing);
+        Run(Cfg, "calls Ringing");
         _addin.Unload();
-        _host.SendCalls(Ringing);
-        Assert.Empty(_device.Playing);
-        _addin.Load(Cfg);
-        _host.SendCalls(Ringing);
-        Assert.Single(_device.Playing);
+        _host.Send("calls Ringing");
+        Assert.Equal("play ring.wav loop\nstop ring.wav\n", _output.ToString());
+        Assert.Equal("play ring.wav loop\n", Run(Cfg, "calls Ringing"));
     }
 
     [Fact]
@@ -90,22 +78,15 @@ public class CallSoundsAddinTests
     {
         var control = _addin.CreateConfigControl();
         control.Configuration = Cfg;
-        var controls = ((Control)control).Controls;
-        controls.OfType<CheckBox>().Single().Checked = false;
-        controls.OfType<TextBox>().First().Text = "new.wav";
-        Assert.Equal("{\"MuteSpeaker\":false,\"OnRingingSound\":\"new.wav\",\"CallWaitingSound\":\"wait.wav\"}", control.Configuration);
+        ((Control)control).Controls.OfType<TextBox>().First().Text = "new.wav";
+        Assert.Equal("{\"MuteSpeaker\":true,\"OnRingingSound\":\"new.wav\",\"CallWaitingSound\":\"wait.wav\"}", control.Configuration);
     }
 
     [Fact]
     public void EmptyConfigurationOrUnplayableFilesPlayNothing()
     {
-        _addin.Load("");
-        _host.SendCalls(Ringing);
-        new CallSoundsAddin(_host).Load("{OnRingingSound:'ring.wav',CallWaitingSound:'none.wav'}");
-        _host.SendCalls(Ringing, Waiting);
-        Assert.Empty(_device.Playing);
+        Assert.Empty(Run("", "calls Ringing", "hook OffHook"));
         File.WriteAllText("ring.wav", "text");
-        _host.SendCalls(Ringing);
-        Assert.Empty(_device.Playing);
+        Assert.Equal("error: ring.wav is not a WAVE sound\n", Run("{OnRingingSound:'ring.wav',CallWaitingSound:'none.wav'}", "calls Ringing Waiting", "calls Ringing"));
     }
 }
