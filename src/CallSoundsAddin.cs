@@ -53,9 +53,8 @@ namespace Addin.CallSounds
             // Any one ringing call among several is enough to start the ringing sound.
             var ringing = model.Calls.Any(a => a.CallState == CallState.Ringing);
 
-            // Waiting only counts while another call is ringing, so a waiting call with nothing
-            // ringing falls to the stop branch.
-            var waiting = ringing && model.Calls.Any(a => a.CallState == CallState.Waiting);
+            // A waiting call counts with or without a ringing one, as while another call is connected.
+            var waiting = model.Calls.Any(a => a.CallState == CallState.Waiting);
 
             DoPlaySound(ringing, waiting);
         }

@@ -46,13 +46,13 @@ public class CallSoundsAddinTests
     [Fact]
     public void WaitingCallSwitchesToTheWaitingSound()
     {
-        Assert.Equal("play ring.wav loop\nstop ring.wav\nplay wait.wav loop\n", Run(Cfg, "calls Ringing", "calls Ringing Waiting"));
+        Assert.Equal("play ring.wav loop\nstop ring.wav\nplay wait.wav loop\n", Run(Cfg, "calls Ringing", "calls Ringing Waiting", "calls Connected Waiting"));
     }
 
     [Fact]
-    public void WaitingCallAloneStopsTheSounds()
+    public void NoRingingOrWaitingCallStopsTheSounds()
     {
-        Assert.Equal("play wait.wav loop\nstop wait.wav\n", Run(Cfg, "calls Ringing Waiting", "calls Waiting"));
+        Assert.Equal("play wait.wav loop\nstop wait.wav\n", Run(Cfg, "calls Connected Waiting", "calls Connected"));
     }
 
     [Theory]
