@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using Newtonsoft.Json;
 using System.IO;
-using Addin.CallSounds;
 using System.Windows.Forms;
 using System.Diagnostics;
 using UC.AddinHost;
